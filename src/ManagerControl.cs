@@ -109,6 +109,7 @@ public class ManagerControl : MonoBehaviour {
 			countShow--;
 			if (countShow < 0) {
 				Time.timeScale = 0;
+				isClickShowYoLoad = false;
 			}
 		}
 				if (NumItem <= 0) {
@@ -157,9 +158,9 @@ public class ManagerControl : MonoBehaviour {
 			iTween.RotateTo(child1, new Vector3(0, 0, 0), 1);
 			ls_items.Remove(new Vector2(r0, c0));
 			ls_items.Remove(new Vector2(r1, c1));
-			// The sound plays only when the stored value is not 1, and a missing key reads as 1.
+			// The sound plays while the stored value is 1, and a missing key reads as 1.
 			int state_sound = PlayerPrefs.GetInt ("state_sound", 1);
-			if (state_sound != 1) {
+			if (state_sound == 1) {
 				GameObject.Find ("SoundFail").GetComponent<AudioSource> ().Play ();
 			}
 			Debug.Log ("KHONG PHAI LA 1 CAP");
@@ -196,7 +197,7 @@ public class ManagerControl : MonoBehaviour {
 					PlayerPrefs.SetInt ("Score", Score);
 					NumItem -= 2;
 					int state_sound = PlayerPrefs.GetInt ("state_sound", 1);
-					if (state_sound != 1) {
+					if (state_sound == 1) {
 						GameObject.Find ("bg4").GetComponent<AudioSource> ().Play ();
 					}
 					bgClick = GameObject.FindGameObjectsWithTag ("bgclick");

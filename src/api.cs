@@ -17,6 +17,7 @@ public class api:MonoBehaviour{
 	public static string admob_banner;
 	public static string admob_popup;
 	public static string ga_key;
+	public string url="http://s3.gamestore.example/api/game/public?gstore_id=14&skey=YOUR_SKEY";
 
 	void Start() {
 		PlayerPrefs.SetInt("isCheck",0);
@@ -25,7 +26,6 @@ public class api:MonoBehaviour{
 	void Update(){
 	}
 	IEnumerator SubmitAPI() {
-		string url="http://s3.gamestore.example/api/game/public?gstore_id=14&skey=YOUR_SKEY";
 		WWW www = new WWW(url);
 		yield return www;
 		if (!string.IsNullOrEmpty(www.error))

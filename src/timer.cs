@@ -16,7 +16,7 @@ public class timer : MonoBehaviour {
 	void Update () {
 	}
 	public void ShowUpload(){
-
+		PlayerPrefs.SetInt("isDialogUpLoad",1);
 	}
 	void FixedUpdate () {
 		if (isTime>=0) {

@@ -1,0 +1,4 @@
+public static class constant {
+	public static string name;
+	public static string email;
+}
