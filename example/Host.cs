@@ -159,6 +159,11 @@ public class Host {
 		return true;
 	}
 
+	// The cells of the tiles under a pick or hint highlight.
+	public List<Vector2> Highlighted () {
+		return GameObject.FindGameObjectsWithTag ("bgclick").Select (h => control.ls_Fullitems.First (t => t.Value.transform.position == h.transform.position).Key).ToList ();
+	}
+
 	void Show () {
 		ManagerControl manager = control;
 		Console.WriteLine ("    " + string.Concat (Enumerable.Range (1, ManagerControl.NumCol - 2).Select (c => c.ToString ().PadLeft (3))));
@@ -170,7 +175,7 @@ public class Host {
 			}
 			Console.WriteLine (row);
 		}
-		IEnumerable<string> picked = GameObject.FindGameObjectsWithTag ("bgclick").Select (h => manager.ls_Fullitems.First (t => t.Value.transform.position == h.transform.position).Key).Select (k => "(" + k.x + "," + k.y + ")");
+		IEnumerable<string> picked = Highlighted ().Select (k => "(" + k.x + "," + k.y + ")");
 		Console.WriteLine ("score: " + GameObject.Find ("txtSocre").GetComponent<TextMesh> ().text + "  level: " + PlayerPrefs.GetInt ("levelGame") + "  lines: " + GameObject.FindGameObjectsWithTag ("line").Length + "  highlighted: " + string.Join (" ", picked));
 		Console.WriteLine ("time: " + (Time.timeScale == 0 ? "stopped" : "runs") + "  time bar: " + GameObject.Find ("timer").transform.localScale.x.ToString ("0.000"));
 		Console.WriteLine ("settings: " + string.Join (", ", api.appName, api.store, api.package, api.link_store, api.admob_banner, api.admob_popup, api.ga_key));

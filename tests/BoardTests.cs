@@ -92,7 +92,7 @@ public class BoardTests : GameTest {
 	public void HintedPairMatches () {
 		Start ();
 		Run ("hint");
-		var hinted = GameObject.FindGameObjectsWithTag ("bgclick").Select (h => control.ls_Fullitems.First (t => t.Value.transform.position == h.transform.position).Key).ToList ();
+		var hinted = host.Highlighted ();
 		Assert.Equal (2, hinted.Count);
 		Assert.Equal (control.map[(int)hinted[0].x, (int)hinted[0].y], control.map[(int)hinted[1].x, (int)hinted[1].y]);
 		Run ("click " + hinted[0].x + " " + hinted[0].y, "click " + hinted[1].x + " " + hinted[1].y);
