@@ -581,7 +581,9 @@ public class ManagerControl : MonoBehaviour {
 				{
 					break;
 				}
-				if (map[childR, childC] != -1)
+				// The first tile's own cell is occupied but marked, so it passes to the mark test,
+				// or a direct line would never be found.
+				if (map[childR, childC] != -1 && !SHIT[childR, childC])
 				{
 					break;
 				}
@@ -908,13 +910,13 @@ public class ManagerControl : MonoBehaviour {
 	}
 	public void checkwin()
 	{
+		PlayerPrefs.SetInt ("isWin", 1);
 		for (int i=1; i< NumRow - 1;i++) {	
 			for (int j=1;j<NumCol - 1;j++) {	
 						if (map [i, j] != -1) {
 								PlayerPrefs.SetInt ("isWin", 0);
 								break;
 						} 
-						PlayerPrefs.SetInt ("isWin", 1);
 				}
 		}
 		CheckAndSwapThings ();

@@ -31,6 +31,7 @@ public class api:MonoBehaviour{
 		if (!string.IsNullOrEmpty(www.error))
 		{ 
 			print("Error downloading: " + www.error);
+			yield break;
 		}
 		XmlDocument _doc = new XmlDocument();
 		_doc.XmlResolver = null;

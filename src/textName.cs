@@ -23,7 +23,7 @@ public class textName : MonoBehaviour {
 			_h_tyle=Screen.height/480.0f;		
 			_rect_txt=new Rect(txt_input.width/2*_w_tyle+_rec.x*_w_tyle,txt_input.height/2*_h_tyle+_rec.y*_h_tyle,(float)txt_input.width*_w_tyle+_rec.width*_w_tyle,(float)txt_input.height*_h_tyle+_rec.height*_h_tyle);
 			
-			_style.fontSize=_fontSize*Mathf.RoundToInt(_w_tyle);
+			_style.fontSize=Mathf.RoundToInt(_fontSize*_w_tyle);
 			txtName=GUI.TextField(_rect_txt,txtName,30,_style);
 			constant.name=txtName;
 			

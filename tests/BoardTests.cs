@@ -86,6 +86,7 @@ public class BoardTests : GameTest {
 		int[] block = { control.map[5, 5], control.map[5, 6], control.map[6, 5], control.map[6, 6] };
 		Assert.Equal (new[] { 3, 3, 4, 4 }, block.OrderBy (k => k));
 		Assert.True (control.CheckIsAvailable ());
+		Assert.Equal (0, PlayerPrefs.GetInt ("isWin"));
 	}
 
 	[Fact]
@@ -98,6 +99,10 @@ public class BoardTests : GameTest {
 		Run ("click " + hinted[0].x + " " + hinted[0].y, "click " + hinted[1].x + " " + hinted[1].y);
 		Assert.Equal (100, PlayerPrefs.GetInt ("Score"));
 		Assert.Equal (142, control.NumItem);
+		// A touching pair walled in by single tiles has only the direct line.
+		Board (5, 5, 7, 5, 6, 7, 4, 5, 1, 4, 6, 2, 6, 5, 3, 6, 6, 4, 5, 4, 5, 5, 7, 6);
+		Run ("hint");
+		Assert.Equal (new[] { new Vector2 (5, 5), new Vector2 (5, 6) }, host.Highlighted ());
 	}
 
 	[Fact]

@@ -98,7 +98,8 @@ namespace UnityEngine {
 	public class Transform : Component {
 		public Vector3 position;
 		public Quaternion localRotation;
-		public Vector3 localScale = new Vector3 (1, 1, 1);
+		// A property as in Unity, so setting a part of the copy it hands out changes nothing.
+		public Vector3 localScale { get; set; } = new Vector3 (1, 1, 1);
 		// Nothing has a parent here, so the local position is the position.
 		public Vector3 localPosition { get { return position; } set { position = value; } }
 	}
