@@ -20,13 +20,13 @@ public class ManagerControl : MonoBehaviour {
 	public static int NumCol 		= 18;
 	private int SumItem 		    = 36;
 	private Vector3 _center;
-	public bool [,] SHIT 	    		= new bool[NumRow, NumCol];
-	public Vec2[,] SHIT_ROOT_POS = new Vec2[NumRow, NumCol];
+	public bool [,] REACHED 	    		= new bool[NumRow, NumCol];
+	public Vec2[,] REACHED_ROOT_POS = new Vec2[NumRow, NumCol];
 	private Sprite sprBg;
 	public GameObject _line;
 	public GameObject _line1;
 	public Vec2 POS1_SAVE;
-	private Vec2 CheckShit_Fast_temp;
+	private Vec2 CheckPath_Fast_temp;
 	private static int[] DX = new int[] { 0, 0, -1, 1 };
 	private static int[] DY = new int[] { -1, 1, 0, 0 };
 	private static int[] D  = new int[] { -1, +1 };
@@ -243,7 +243,7 @@ public class ManagerControl : MonoBehaviour {
 		for (int i=0; i< NumRow;i++) {
 			for (int j=0;j<NumCol;j++) {
 				map[i,j] = -1;
-				SHIT_ROOT_POS [i, j] = new Vec2 ();
+				REACHED_ROOT_POS [i, j] = new Vec2 ();
 			}
 		}
 		// Only inner cells hold tiles; the ring of -1 cells around them lets paths run outside the
@@ -304,20 +304,20 @@ public class ManagerControl : MonoBehaviour {
 	
 	public LPath CheckpairOnly(Vec2 v0, Vec2 v1)
 	{
-		ResetShit();
-		SetShit(v0, true);
-		return CheckShit(v1, true);
+		ResetReached();
+		MarkReached(v0, true);
+		return CheckPath(v1, true);
 	}
 	
-	public void ResetShit()
+	public void ResetReached()
 	{
 		for (int i = 0; i < NumRow; i++)
 		{
 			for (int j = 0; j < NumCol; j++)
 			{
-				if (SHIT[i, j])
+				if (REACHED[i, j])
 				{
-					SHIT[i, j] = false;
+					REACHED[i, j] = false;
 				}
 				
 			}
@@ -329,10 +329,10 @@ public class ManagerControl : MonoBehaviour {
 	/// cells get root R = -1; second-segment cells record the corner they turned at. A later third
 	/// segment from the target completes the at-most-three-line path.
 	/// </summary>
-	public void SetShit(Vec2 v, bool isneedtotrack = false)
+	public void MarkReached(Vec2 v, bool isneedtotrack = false)
 	{	
 		POS1_SAVE = new Vec2(v.R, v.C);
-		SHIT[v.R, v.C] = true;		
+		REACHED[v.R, v.C] = true;		
 		int childV;
 		for (int i = 0; i < 2; i++) 		
 		{
@@ -347,12 +347,12 @@ public class ManagerControl : MonoBehaviour {
 				{
 					break;
 				}
-				SHIT [childV, v.C] = true;
+				REACHED [childV, v.C] = true;
 				if (isneedtotrack) {
-					SHIT_ROOT_POS [childV, v.C] = new Vec2 ();
+					REACHED_ROOT_POS [childV, v.C] = new Vec2 ();
 				}
-				SHIT_ROOT_POS [childV, v.C].R = -1;
-				SetShitHorizontal(new Vec2(childV, v.C), isneedtotrack);
+				REACHED_ROOT_POS [childV, v.C].R = -1;
+				MarkReachedHorizontal(new Vec2(childV, v.C), isneedtotrack);
 			}
 		}
 		int childH;
@@ -369,12 +369,12 @@ public class ManagerControl : MonoBehaviour {
 				{
 					break;
 				}
-				SHIT[v.R, childH] = true;
+				REACHED[v.R, childH] = true;
 				if (isneedtotrack) {
-					SHIT_ROOT_POS [v.R, childH] = new Vec2 ();
+					REACHED_ROOT_POS [v.R, childH] = new Vec2 ();
 				}
-				SHIT_ROOT_POS [v.R, childH].R = -1;
-				SetShitVerticle(new Vec2(v.R , childH), isneedtotrack);
+				REACHED_ROOT_POS [v.R, childH].R = -1;
+				MarkReachedVertical(new Vec2(v.R , childH), isneedtotrack);
 			}
 		}
 	}
@@ -383,7 +383,7 @@ public class ManagerControl : MonoBehaviour {
 	/// Only fills cells not yet marked, so a cell already reached by a straight first segment keeps
 	/// R = -1 and is never downgraded to a two-segment route.
 	/// </summary>
-	public void SetShitHorizontal(Vec2 v, bool isneedtotrack = false)
+	public void MarkReachedHorizontal(Vec2 v, bool isneedtotrack = false)
 	{
 		int child;
 		for (int i = 0; i < 2; i++) 		
@@ -399,14 +399,14 @@ public class ManagerControl : MonoBehaviour {
 				{
 					break;
 				}
-				if (!SHIT[v.R, child])
+				if (!REACHED[v.R, child])
 				{
-					SHIT[v.R, child] = true;
+					REACHED[v.R, child] = true;
 					if (isneedtotrack) {
 						// Writes into the Vec2 created for every cell in CreateMatrix, so that
 						// allocation must run before any tracked marking.
-						SHIT_ROOT_POS [v.R, child].R = v.R;
-						SHIT_ROOT_POS [v.R, child].C = v.C;
+						REACHED_ROOT_POS [v.R, child].R = v.R;
+						REACHED_ROOT_POS [v.R, child].C = v.C;
 					}
 				}
 			}
@@ -440,7 +440,7 @@ public class ManagerControl : MonoBehaviour {
 			}
 
 		}	
-	public void SetShitVerticle(Vec2 v, bool isneedtotrack = false)
+	public void MarkReachedVertical(Vec2 v, bool isneedtotrack = false)
 	{
 		int child;
 		for (int i = 0; i < 2; i++) 		
@@ -456,25 +456,25 @@ public class ManagerControl : MonoBehaviour {
 				{
 					break;
 				}
-				if (!SHIT[child, v.C])
+				if (!REACHED[child, v.C])
 				{
-					SHIT[child, v.C] = true;
+					REACHED[child, v.C] = true;
 					if (isneedtotrack) {
-						SHIT_ROOT_POS [child, v.C].R = v.R;
-						SHIT_ROOT_POS [child, v.C].C = v.C;
+						REACHED_ROOT_POS [child, v.C].R = v.R;
+						REACHED_ROOT_POS [child, v.C].C = v.C;
 					}
 				}
 			}
 		}
 	}
 	
-	public LPath CheckShit(Vec2 v, bool is_slow = false)
+	public LPath CheckPath(Vec2 v, bool is_slow = false)
 	{
 		bool result;
 		if (is_slow) {
-			result = CheckShit_Slow(v);
+			result = CheckPath_Slow(v);
 		} else {
-			result = CheckShit_Fast(v, false);
+			result = CheckPath_Fast(v, false);
 		}
 		// Point count follows the turns: 2 points for a straight line, 3 for one corner, 4 for two
 		// corners using the stored root as the first corner.
@@ -494,70 +494,44 @@ public class ManagerControl : MonoBehaviour {
 			}
 			else 
 			{
-				return new LPath(new Vec2(POS1_SAVE.R, POS1_SAVE.C), SHIT_ROOT_POS [POS_SAVE_MIDDLE.R, POS_SAVE_MIDDLE.C], new Vec2(POS_SAVE_MIDDLE.R,POS_SAVE_MIDDLE.C), new Vec2(v.R, v.C));
+				return new LPath(new Vec2(POS1_SAVE.R, POS1_SAVE.C), REACHED_ROOT_POS [POS_SAVE_MIDDLE.R, POS_SAVE_MIDDLE.C], new Vec2(POS_SAVE_MIDDLE.R,POS_SAVE_MIDDLE.C), new Vec2(v.R, v.C));
 			}
 		}
 		return null;
 	}
 	
-	public bool CheckShit_Slow(Vec2 v)
+	public bool CheckPath_Slow(Vec2 v)
 	{
-		int dx = 0;
-		int dy = 0;
 		// When both tiles share a row or column, the directions along that line are tried first so
 		// a straight path is found before a detour.
 		if (POS1.R == v.R) {
-			
-			dx = 0;
-			dy = 1;
-			if (CheckShit_Slow_Child (v, dx, dy)) {
+			if (CheckPath_Slow_Child (v, 0, 1)) {
 				return true;
 			}
-			
-			dx = 0;
-			dy = -1;
-			if (CheckShit_Slow_Child (v, dx, dy)) {
+			if (CheckPath_Slow_Child (v, 0, -1)) {
 				return true;
 			}
-			
-			dx = 1;
-			dy = 0;
-			if (CheckShit_Slow_Child (v, dx, dy)) {
+			if (CheckPath_Slow_Child (v, 1, 0)) {
 				return true;
 			}
-			
-			dx = -1;
-			dy = 0;
-			if (CheckShit_Slow_Child (v, dx, dy)) {
+			if (CheckPath_Slow_Child (v, -1, 0)) {
 				return true;
 			}
 		} else if (POS1.C == v.C) {
-			
-			dx = 1;
-			dy = 0;
-			if (CheckShit_Slow_Child (v, dx, dy)) {
+			if (CheckPath_Slow_Child (v, 1, 0)) {
 				return true;
 			}
-			
-			dx = -1;
-			dy = 0;
-			if (CheckShit_Slow_Child (v, dx, dy)) {
+			if (CheckPath_Slow_Child (v, -1, 0)) {
 				return true;
 			}
-			
-			dx = 0;
-			dy = 1;
-			if (CheckShit_Slow_Child (v, dx, dy)) {
+			if (CheckPath_Slow_Child (v, 0, 1)) {
 				return true;
 			}
-			
-			dx = 0;
-			dy = -1;
-			if (CheckShit_Slow_Child (v, dx, dy)) {
+			if (CheckPath_Slow_Child (v, 0, -1)) {
 				return true;
 			}
 		} else {
-			return CheckShit_Fast (v, true);
+			return CheckPath_Fast (v, true);
 		}
 		return false;
 	}
@@ -567,9 +541,9 @@ public class ManagerControl : MonoBehaviour {
 	/// the path. With is_find_best_way, a cell with root R = -1 (one fewer turn) wins at once, else
 	/// the first other hit is kept as a fallback.
 	/// </summary>
-	public bool CheckShit_Fast(Vec2 v, bool is_find_best_way = false)
+	public bool CheckPath_Fast(Vec2 v, bool is_find_best_way = false)
 	{
-		CheckShit_Fast_temp = null;
+		CheckPath_Fast_temp = null;
 		int childR, childC;
 		for (int i = 0; i < 4; i++)
 		{
@@ -583,36 +557,36 @@ public class ManagerControl : MonoBehaviour {
 				}
 				// The first tile's own cell is occupied but marked, so it passes to the mark test,
 				// or a direct line would never be found.
-				if (map[childR, childC] != -1 && !SHIT[childR, childC])
+				if (map[childR, childC] != -1 && !REACHED[childR, childC])
 				{
 					break;
 				}
-				if (SHIT[childR, childC])
+				if (REACHED[childR, childC])
 				{
-					if (!is_find_best_way || SHIT_ROOT_POS[childR,childC].R == -1)
+					if (!is_find_best_way || REACHED_ROOT_POS[childR,childC].R == -1)
 					{
 						POS_SAVE_MIDDLE = new Vec2(childR, childC);
 						return true;
-					} else if (CheckShit_Fast_temp == null) {
-						CheckShit_Fast_temp = new Vec2(childR, childC);
+					} else if (CheckPath_Fast_temp == null) {
+						CheckPath_Fast_temp = new Vec2(childR, childC);
 					}
 				}
 			}
 		}
-		if (CheckShit_Fast_temp != null) {
-			POS_SAVE_MIDDLE = new Vec2(CheckShit_Fast_temp.R, CheckShit_Fast_temp.C);
+		if (CheckPath_Fast_temp != null) {
+			POS_SAVE_MIDDLE = new Vec2(CheckPath_Fast_temp.R, CheckPath_Fast_temp.C);
 			return true;
 		}
 		return false;
 	}
 	
-	public bool CheckShit_Slow_Child(Vec2 v, int dx, int dy)
+	public bool CheckPath_Slow_Child(Vec2 v, int dRow, int dCol)
 	{
 		int childR, childC;
 		for (int k = 1; k < 16; k++)
 		{
-			childR = v.R + (k * dx);
-			childC = v.C + (k * dy);
+			childR = v.R + (k * dRow);
+			childC = v.C + (k * dCol);
 			if (childR < 0 || childR >= NumRow || childC < 0 || childC >= NumCol)
 			{
 				break;
@@ -627,7 +601,7 @@ public class ManagerControl : MonoBehaviour {
 			{
 				break;
 			}
-			if (SHIT[childR, childC])
+			if (REACHED[childR, childC])
 			{
 				POS_SAVE_MIDDLE = new Vec2(childR, childC);
 				return true;
@@ -768,8 +742,8 @@ public class ManagerControl : MonoBehaviour {
 				if (map[i, j] != -1)
 				{
 					tcount++;
-					ResetShit();
-					SetShit(new Vec2(i, j), true);
+					ResetReached();
+					MarkReached(new Vec2(i, j), true);
 					for (int k = 1; k < NumRow - 1; k++)
 					{
 						for (int l = 1; l < NumCol - 1; l++)
@@ -778,7 +752,7 @@ public class ManagerControl : MonoBehaviour {
 							{
 								continue;
 							}
-							if (map[k, l] == map[i, j] && CheckShit_Fast(new Vec2(k, l), false))
+							if (map[k, l] == map[i, j] && CheckPath_Fast(new Vec2(k, l), false))
 							{
 								hint_pos0 = new Vec2(i , j);
 								hint_pos1 = new Vec2(k , l);
