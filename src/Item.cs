@@ -11,6 +11,6 @@ public class Item : MonoBehaviour {
 		}
 		manager.ls_items [new Vector2 (Row, Col)] = gameObject;
 		Instantiate (manager.bgClick2, transform.position, Quaternion.identity);
-		manager._tinhtoan (Row, Col);
+		manager.ClickItem (Row, Col);
 	}
 }

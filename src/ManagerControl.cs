@@ -36,7 +36,7 @@ public class ManagerControl : MonoBehaviour {
 	public Vec2 POS_SAVE_MIDDLE;
 	public int NumItem;
 	private int LevelGame;
-	private bool isClickShowYoLoad = false;
+	private bool isClickShowUpload = false;
 	private bool isShowUpload = true;
 	private int countShow = 100;
 	public GameObject bgClick2;
@@ -101,15 +101,15 @@ public class ManagerControl : MonoBehaviour {
 		if (Input.GetKey (KeyCode.Escape) && isShowUpload) {
 			
 			Application.LoadLevelAdditiveAsync ("GameOver");
-			isClickShowYoLoad = true;
+			isClickShowUpload = true;
 			isShowUpload = false;
 		}
 		// Counts frames after Escape, then freezes time after about 100 frames.
-		if (isClickShowYoLoad) {
+		if (isClickShowUpload) {
 			countShow--;
 			if (countShow < 0) {
 				Time.timeScale = 0;
-				isClickShowYoLoad = false;
+				isClickShowUpload = false;
 			}
 		}
 				if (NumItem <= 0) {
@@ -120,19 +120,17 @@ public class ManagerControl : MonoBehaviour {
 	/// A second click on the selected tile deselects it, a first click selects, and any other click
 	/// tests the pair.
 	/// </summary>
-	public void _tinhtoan(int _hang , int _cot){		
-			int tempHang = _hang;
-			int tempCot  = _cot;
-			if(POS1 != null && POS1.C == tempCot && POS1.R == tempHang){
+	public void ClickItem(int row , int col){		
+			if(POS1 != null && POS1.C == col && POS1.R == row){
 				DeSelect();			
 				bgClick = GameObject.FindGameObjectsWithTag ("bgclick");
 				foreach (GameObject g in bgClick) {
 					Destroy (g);
 				}
 			} else if(POS1 == null){
-				Select(new Vec2(tempHang , tempCot));
+				Select(new Vec2(row , col));
 			} else {						
-				CheckPair(new Vec2(tempHang , tempCot));
+				CheckPair(new Vec2(row , col));
 			}	
 				
 	}
@@ -416,7 +414,7 @@ public class ManagerControl : MonoBehaviour {
 		/// The stored level picks the shift applied after each match: 1 only blanks, 2 to 5 compact
 		/// the tiles in one direction.
 		/// </summary>
-		private void DestroyThis(){
+		private void ShiftTiles(){
 			int state = PlayerPrefs.GetInt("levelGame", 1);
 			switch(state){
 			case 1:
@@ -429,7 +427,7 @@ public class ManagerControl : MonoBehaviour {
 				SortArrayRight();
 				break;
 			case 4:
-				SortArrayDow();
+				SortArrayDown();
 				break;
 			case 5:
 				SortArrayTop();
@@ -653,7 +651,7 @@ public class ManagerControl : MonoBehaviour {
 		CreateLine (Pos_S2, POS_SAVE_MIDDLE_S);
 		POS1 = null;
 		POS2 = null;
-		DestroyThis ();
+		ShiftTiles ();
 	}
 	private Vector3 _pos_start;
 	private Vector3 _pos_stop;
@@ -662,24 +660,24 @@ public class ManagerControl : MonoBehaviour {
 				Vector3 _pos = new Vector3 (ItemWidth,ItemHeight,0);
 				_pos_stop  = v2;
 				float  distance = Vector2.Distance (_pos_start, _pos_stop);
-				GameObject newLineTest = Instantiate (_line) as GameObject;
-				newLineTest.name = "line";
+				GameObject newLine = Instantiate (_line) as GameObject;
+				newLine.name = "line";
 				// The length goes on the local Y scale, hence the extra 90 degrees below; a
 				// distance of 0.5 gives a Y scale of 100.
-				newLineTest.transform.localScale = new Vector3 (1, distance * 1000 / 5);
+				newLine.transform.localScale = new Vector3 (1, distance * 1000 / 5);
 				
 				var angle = GetAngle (_pos_start, _pos_stop);
 				angle += 90;
 				
 				Quaternion rotation = Quaternion.Euler (0, 0, angle);
-				newLineTest.transform.localRotation = rotation;
+				newLine.transform.localRotation = rotation;
 				// Đưa vị trí của line về giữa điểm đầu và điểm cuối
-				newLineTest.transform.localPosition = (_pos_start + _pos_stop) / 2;
-				newLineTest.transform.position += new Vector3( 0 , 0 , 1);
+				newLine.transform.localPosition = (_pos_start + _pos_stop) / 2;
+				newLine.transform.position += new Vector3( 0 , 0 , 1);
 				v2 += new Vector3(0 , 0,  1);
-				Instantiate (_line1, v2,newLineTest.transform.localRotation);
+				Instantiate (_line1, v2,newLine.transform.localRotation);
 			v1 = v1 + new Vector3(0 , 0,  1);
-				Instantiate (_line1, v1,newLineTest.transform.localRotation);
+				Instantiate (_line1, v1,newLine.transform.localRotation);
 			
 	}
 	/// <summary>
@@ -707,7 +705,7 @@ public class ManagerControl : MonoBehaviour {
 		}
 	}
 	Vec2 hint_pos0, hint_pos1;
-	int tcount = 0;
+	int tileCount = 0;
 	public void SearchItem()
 	{
 		if(CheckIsAvailable()){
@@ -732,7 +730,7 @@ public class ManagerControl : MonoBehaviour {
 	/// </summary>
 	public bool CheckIsAvailable()
 	{
-		tcount = 0;
+		tileCount = 0;
 		hint_pos0 = null;
 		hint_pos1 = null;
 		for (int i = 1; i < NumRow - 1; i++)
@@ -741,7 +739,7 @@ public class ManagerControl : MonoBehaviour {
 			{
 				if (map[i, j] != -1)
 				{
-					tcount++;
+					tileCount++;
 					ResetReached();
 					MarkReached(new Vec2(i, j), true);
 					for (int k = 1; k < NumRow - 1; k++)
@@ -763,7 +761,7 @@ public class ManagerControl : MonoBehaviour {
 				}
 			}
 		}
-		if (tcount == 0)
+		if (tileCount == 0)
 		{
 			return true;
 		}
@@ -852,7 +850,7 @@ public class ManagerControl : MonoBehaviour {
 		RemoveBg ();
 	}
 	
-	public	void SortArrayDow(){
+	public	void SortArrayDown(){
 		for (int i=1; i< NumCol - 1;i ++){
 			for (int j=1; j< NumRow - 1;j ++){
 				if(map[j, i] == -1){

@@ -3,7 +3,7 @@ using UnityEngine;
 public class showAdMobFull : MonoBehaviour {
 
 	// Use this for initialization
-	bool ischeck=false;
+	bool isRequested=false;
 	private float time;
 	void Start () {
 		time=0;	
@@ -12,14 +12,14 @@ public class showAdMobFull : MonoBehaviour {
 		if (AdMobAndroid.isInterstitalReady()){
 			AdMobAndroid.displayInterstital();
 		}
-		ischeck=false;
+		isRequested=false;
 	}
 	// Update is called once per frame
 	void Update () {
 		int isCheck= PlayerPrefs.GetInt("isCheck",0);
 		time=time+1;
-		if (isCheck==1&&(!ischeck)) {
-			ischeck=true;
+		if (isCheck==1&&(!isRequested)) {
+			isRequested=true;
 			if(( PlayerPrefs.GetString("admob_popup")==null) || (PlayerPrefs.GetString("admob_popup")==string.Empty)){
 				print("Không hiên thị quảng cáo popup");
 			}
@@ -34,7 +34,7 @@ public class showAdMobFull : MonoBehaviour {
 				AdMobAndroid.displayInterstital ();
 			}
 			time=0;
-			ischeck=false;
+			isRequested=false;
 		}
 	}
 }

@@ -3,10 +3,10 @@ using UnityEngine.UI;
 
 public class timer : MonoBehaviour {
 	// Use this for initialization
-	float _tyle;
-	Vector3 _positon_dialog;
-	float isTime=25000;
-	float isTimeDeFault=25000;
+	float _scale;
+	Vector3 _position_dialog;
+	float timeLeft=25000;
+	float timeDefault=25000;
 	bool isTimer=true;
 	void Start () {
 		isTimer=true;
@@ -19,11 +19,11 @@ public class timer : MonoBehaviour {
 		PlayerPrefs.SetInt("isDialogUpLoad",1);
 	}
 	void FixedUpdate () {
-		if (isTime>=0) {
-			isTime-=Time.deltaTime*50;
-			_tyle=isTime/isTimeDeFault;
+		if (timeLeft>=0) {
+			timeLeft-=Time.deltaTime*50;
+			_scale=timeLeft/timeDefault;
 		
-			transform.localScale= new Vector3(_tyle,1);
+			transform.localScale= new Vector3(_scale,1);
 		}
 		else{
 			if(isTimer){
