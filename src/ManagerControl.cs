@@ -179,12 +179,10 @@ public class ManagerControl : MonoBehaviour {
 					int c1 = POS2.C;					
 					if (ls_items.Count > 0) {						
 						GameObject child2 = ls_items [new Vector2 (r0, c0)];
-						Vector3 pos0 = child2.transform.position;
 						ls_items.Remove (new Vector2 (r0, c0));
 						map [r0, c0] = -1;			
 						child2.GetComponent<SpriteRenderer> ().sprite = null;
 						GameObject child = ls_items [new Vector2 (r1, c1)];
-						Vector3 Pos1 = child.transform.position;
 						ls_items.Remove (new Vector2 (r1, c1));
 						map [r1, c1] = -1;
 						child.GetComponent<SpriteRenderer> ().sprite = null;
@@ -643,11 +641,11 @@ public class ManagerControl : MonoBehaviour {
 		} else {
 			_pos3 = new Vector3 (POS_SAVE_MIDDLE_X, pos1y, -9) - _center;
 		}
-		Drawling.DrawLine ((Vector2)Pos1s, (Vector2)_pos3, color, 1f);
+		Drawing.DrawLine (Pos1s, _pos3, color, 1f);
 		CreateLine (Pos1s, _pos3);
-		Drawling.DrawLine ((Vector2)POS_SAVE_MIDDLE_S, (Vector2)_pos3, color, 1f);
+		Drawing.DrawLine (POS_SAVE_MIDDLE_S, _pos3, color, 1f);
 		CreateLine (POS_SAVE_MIDDLE_S, _pos3);
-		Drawling.DrawLine ((Vector2)Pos_S2, (Vector2)POS_SAVE_MIDDLE_S, color, 1f);
+		Drawing.DrawLine (Pos_S2, POS_SAVE_MIDDLE_S, color, 1f);
 		CreateLine (Pos_S2, POS_SAVE_MIDDLE_S);
 		POS1 = null;
 		POS2 = null;
@@ -657,7 +655,6 @@ public class ManagerControl : MonoBehaviour {
 	private Vector3 _pos_stop;
 	public void CreateLine(Vector3 v1 , Vector3 v2){
 				_pos_start = v1;
-				Vector3 _pos = new Vector3 (ItemWidth,ItemHeight,0);
 				_pos_stop  = v2;
 				float  distance = Vector2.Distance (_pos_start, _pos_stop);
 				GameObject newLine = Instantiate (_line) as GameObject;

@@ -21,13 +21,13 @@ public class textName : MonoBehaviour {
 		if (isDialogUpLoad==1) {
 			_w_scale=Screen.width/800.0f;
 			_h_scale=Screen.height/480.0f;		
-			_rect_txt=new Rect(txt_input.width/2*_w_scale+_rec.x*_w_scale,txt_input.height/2*_h_scale+_rec.y*_h_scale,(float)txt_input.width*_w_scale+_rec.width*_w_scale,(float)txt_input.height*_h_scale+_rec.height*_h_scale);
+			_rect_txt=new Rect(txt_input.width/2*_w_scale+_rec.x*_w_scale,txt_input.height/2*_h_scale+_rec.y*_h_scale,txt_input.width*_w_scale+_rec.width*_w_scale,txt_input.height*_h_scale+_rec.height*_h_scale);
 			
 			_style.fontSize=Mathf.RoundToInt(_fontSize*_w_scale);
 			txtName=GUI.TextField(_rect_txt,txtName,30,_style);
 			constant.name=txtName;
 			
-			_rect_txt2=new Rect(txt_input.width/2*_w_scale+_rec2.x*_w_scale,txt_input.height/2*_h_scale+_rec2.y*_h_scale,(float)txt_input.width*_w_scale+_rec2.width*_w_scale,(float)txt_input.height*_h_scale+_rec2.height*_h_scale);
+			_rect_txt2=new Rect(txt_input.width/2*_w_scale+_rec2.x*_w_scale,txt_input.height/2*_h_scale+_rec2.y*_h_scale,txt_input.width*_w_scale+_rec2.width*_w_scale,txt_input.height*_h_scale+_rec2.height*_h_scale);
 			txtEmail=GUI.TextField(_rect_txt2,txtEmail,20,_style);
 			constant.email=txtEmail;
 		}
