@@ -77,9 +77,9 @@ public class ManagerControl : MonoBehaviour {
 	}
 	private bool isLine;
 	private float timeLine;
-	public bool checkValue(int x , int y)
+	public bool checkValue(int row , int col)
 	{
-		if(map [x , y] == -1)
+		if(map [row , col] == -1)
 		{			
 			return false;
 		}
@@ -178,14 +178,14 @@ public class ManagerControl : MonoBehaviour {
 					int r1 = POS2.R;
 					int c1 = POS2.C;					
 					if (ls_items.Count > 0) {						
-						GameObject child2 = ls_items [new Vector2 (r0, c0)];
+						GameObject child1 = ls_items [new Vector2 (r0, c0)];
 						ls_items.Remove (new Vector2 (r0, c0));
 						map [r0, c0] = -1;			
-						child2.GetComponent<SpriteRenderer> ().sprite = null;
-						GameObject child = ls_items [new Vector2 (r1, c1)];
+						child1.GetComponent<SpriteRenderer> ().sprite = null;
+						GameObject child2 = ls_items [new Vector2 (r1, c1)];
 						ls_items.Remove (new Vector2 (r1, c1));
 						map [r1, c1] = -1;
-						child.GetComponent<SpriteRenderer> ().sprite = null;
+						child2.GetComponent<SpriteRenderer> ().sprite = null;
 						// 100 points per removed pair. NumItem reaching 0 makes Update reload the
 						// scene.
 						Score += 100;
@@ -413,8 +413,8 @@ public class ManagerControl : MonoBehaviour {
 		/// the tiles in one direction.
 		/// </summary>
 		private void ShiftTiles(){
-			int state = PlayerPrefs.GetInt("levelGame", 1);
-			switch(state){
+			int level = PlayerPrefs.GetInt("levelGame", 1);
+			switch(level){
 			case 1:
 				RemoveBg();
 				break;
